@@ -220,15 +220,17 @@ public class Hook : MonoBehaviour
         {
             count++;
             Destroy(rodsPositions[count - 1]);
-            PlacingRods();
-            // The finish coroutine starts once count reaches childCount - 1. With a load of 4 rods
-            // that happens after the third tween, while the fourth tween is still running.
-            if (count >= childCount - 1)
+            if (count < childCount)
             {
-                StartCoroutine(WaitForToComplete());
+                PlacingRods();
             }
 
         });
+        // The finish starts with the last rod's tween, and waits as long.
+        if (count >= childCount - 1)
+        {
+            StartCoroutine(WaitForToComplete());
+        }
 
 
     }
