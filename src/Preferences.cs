@@ -1,0 +1,6 @@
+// The player's preferences: Level is the level being played.
+public class Preferences
+{
+    public static readonly Preferences Instance = new Preferences();
+    public int Level;
+}
