@@ -132,8 +132,8 @@ public class Level
             Engine.Frame();
         }
         while (Engine.WaitingCoroutines > 0 || DOTween.TotalPlayingTweens() > 0);
-        var changed = before.Keys.Union(Engine.scene).Where(g => !before.TryGetValue(g, out var was) || was != State(g));
-        return $"{action} ({Time.time - started:0.00} s):\n" + string.Concat(changed.Select(g => $"  {State(g)}\n"));
+        var changed = before.Keys.Union(Engine.scene).Select(g => (was: before.GetValueOrDefault(g), now: State(g))).Where(s => s.was != s.now);
+        return $"{action} ({Time.time - started:0.00} s):\n" + string.Concat(changed.Select(s => $"  {s.now}\n"));
     }
 
     static string State(GameObject g)
