@@ -125,7 +125,7 @@ public class Hook : MonoBehaviour
                 // loader so it moves with it once placed.
                 placingObject = this.gameObject.transform.GetChild(1).gameObject;
                 placingObject.transform.parent = parentLoader.transform;
-                placingObject.transform.DORotate(new Vector3((level8Positions[count]).transform.rotation.x, 90, (level8Positions[count]).transform.rotation.z), 2.0f);
+                placingObject.transform.DORotate(new Vector3((level8Positions[count]).transform.eulerAngles.x, 90, (level8Positions[count]).transform.eulerAngles.z), 2.0f);
                 placingObject.transform.DOMove(level8Positions[count].transform.position, 2.0f);
                 placingObject.gameObject.GetComponent<BoxCollider>().enabled = false;
                 count++;
@@ -140,7 +140,7 @@ public class Hook : MonoBehaviour
             }
         }
 
-        else if (other.gameObject.name == "Position")
+        else if (other.gameObject.name == "Position" && isPick)
         {
             placingObject = this.gameObject.transform.GetChild(1).gameObject;
             placingObject.transform.parent = null;
@@ -164,14 +164,11 @@ public class Hook : MonoBehaviour
         else if (other.gameObject.name == "Climber")
         {
 
-            // The climber's collider is turned off so the same marker set cannot queue its
-            // positions a second time.
-            other.gameObject.GetComponent<BoxCollider>().enabled = false;
-
-            // && binds tighter than ||, so isPick is only checked on level 16; levels 2, 9 and 10
-            // place rods even when nothing is held.
-            if (Preferences.Instance.Level == 2 || Preferences.Instance.Level == 9 || Preferences.Instance.Level == 10 || Preferences.Instance.Level == 16 && isPick)
+            if ((Preferences.Instance.Level == 2 || Preferences.Instance.Level == 9 || Preferences.Instance.Level == 10 || Preferences.Instance.Level == 16) && isPick)
             {
+                // The climber's collider is turned off so the same marker set cannot queue its
+                // positions a second time.
+                other.gameObject.GetComponent<BoxCollider>().enabled = false;
                 // Markers are read using the child count of the picked load, so the climber needs
                 // at least that many children, in the same order as the rods.
                 for (int i = 0; i < childCount; i++)

@@ -70,6 +70,7 @@ namespace UnityEngine
         public Transform parent;
         public Vector3 position, localEulerAngles, localScale = new Vector3(1, 1, 1);
         public Quaternion rotation;
+        public Vector3 eulerAngles => localEulerAngles;
 
         IEnumerable<Transform> Children => Engine.scene.Select(g => g.transform).Where(t => t.parent == this);
         public int childCount => Children.Count();

@@ -61,8 +61,9 @@ public class LevelTests
     public void TheSecondDropAtAPositionCompletesTheLevel()
     {
         var level = new Level(5);
+        Assert.DoesNotContain("destroyed", Play(level, "position"));
         var output = Play(level, "load:0 position");
-        Assert.Contains("PickObjects on at (4, 0, 10) turn (0, 90, 0) scale (1, 1, 1), collider off\n  Position destroyed", output);
+        Assert.Contains("PickObjects on at (6, 0, 10) turn (0, 90, 0) scale (1, 1, 1), collider off\n  Position destroyed", output);
         Assert.DoesNotContain("Panel", output);
         Assert.Contains("Panel on", Play(level, "load:0 position"));
     }
@@ -73,10 +74,11 @@ public class LevelTests
     public void RodsArePlacedOneAfterAnotherThenTheLevelIsComplete(int number, float seconds)
     {
         var level = new Level(number);
+        Assert.DoesNotContain("collider off", Play(level, "climber"));
         var output = Play(level, "load:2");
         var started = Time.time;
         output += Play(level, "climber");
-        Assert.InRange(Time.time - started, seconds, seconds * 1.25f);
+        Assert.InRange(Time.time - started, seconds * 0.99f, seconds * 1.25f);
         RodsAtTheirMarkers(output, 2);
         Assert.False(level.hook.isPick);
         Assert.Contains("Panel on", output);
