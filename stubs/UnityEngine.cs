@@ -106,7 +106,7 @@ namespace UnityEngine
         public override string ToString() => FormattableString.Invariant($"({x:0.##}, {y:0.##}, {z:0.##})");
     }
 
-    public struct Quaternion { public float x, y, z, w; }
+    public struct Quaternion { }
 
     public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
 
