@@ -71,8 +71,7 @@ public class Hook : MonoBehaviour
             // hook as a child without physics pulling it away.
             other.gameObject.GetComponent<BoxCollider>().enabled = false;
             other.gameObject.transform.parent = this.gameObject.transform;
-            Rigidbody rb = other.gameObject.GetComponent<Rigidbody>();
-            Destroy(rb);
+            Destroy(other.gameObject.GetComponent<Rigidbody>());
             // && binds tighter than ||, so the "PickObjects" name is only required on level 2. On
             // levels 9, 10 and 16 any PickAble object has its children queued as rods.
             if (other.gameObject.name == "PickObjects" && Preferences.Instance.Level == 2 || Preferences.Instance.Level == 9|| Preferences.Instance.Level == 10 || Preferences.Instance.Level == 16 )
@@ -125,7 +124,7 @@ public class Hook : MonoBehaviour
                 // loader so it moves with it once placed.
                 placingObject = this.gameObject.transform.GetChild(1).gameObject;
                 placingObject.transform.parent = parentLoader.transform;
-                placingObject.transform.DORotate(new Vector3((level8Positions[count]).transform.eulerAngles.x, 90, (level8Positions[count]).transform.eulerAngles.z), 2.0f);
+                placingObject.transform.DORotate(new Vector3(level8Positions[count].transform.eulerAngles.x, 90, level8Positions[count].transform.eulerAngles.z), 2.0f);
                 placingObject.transform.DOMove(level8Positions[count].transform.position, 2.0f);
                 placingObject.gameObject.GetComponent<BoxCollider>().enabled = false;
                 count++;
